@@ -75,7 +75,7 @@ public class Launcher : MonoBehaviour {
 		this.planet.SetOrbAlpha(0.5f);
 		
 		this.planet.rigidbodyComponent.mass = this.planetModel.rigidbodyComponent.mass;
-		this.planet.addGravity.gravity.gravitationalConstant = this.planetModel.addGravity.gravitationalConstant;
+		this.planet.addGravity.gravity.gravitationalConstant = this.planetModel.addGravity.gravity.gravitationalConstant;
 		
 		AudioSource.PlayClipAtPoint(this.createPlanetSound, this.planetObject.transform.position, this.createPlanetSoundVolume);
 	}

@@ -10,6 +10,10 @@ public class LoveButton : MonoBehaviour {
   public Image loveImage;
   public Button button;
 
+  void Start() {
+    button.onClick.AddListener(OnClick);
+  }
+
   void Update() {
     float alpha = 1.0f;
     bool interactable = true;
@@ -36,5 +40,9 @@ public class LoveButton : MonoBehaviour {
     color.a = alpha;
     loveImage.color = color;
     button.interactable = interactable;
+  }
+
+  public void OnClick() {
+    ConvertUserManager.instance.Show();
   }
 }

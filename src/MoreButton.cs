@@ -11,6 +11,10 @@ public class MoreButton : MonoBehaviour {
   public Image moreImage;
   public Button button;
 
+  void Start() {
+    button.onClick.AddListener(OnClick);
+  }
+
   void Update() {
     float alpha = 1.0f;
     bool interactable = true;
@@ -34,5 +38,10 @@ public class MoreButton : MonoBehaviour {
     color.a = alpha;
     moreImage.color = color;
     button.interactable = interactable;
+  }
+
+  public void OnClick() {
+    Chartboost.showMoreApps(CBLocation.HomeScreen);
+    PlayerPrefs.SetInt("MoreAppsSeen", 1);
   }
 }
