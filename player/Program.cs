@@ -104,7 +104,7 @@ public static class Player {
       return;
     }
     Console.WriteLine(name + (gameObject.activeInHierarchy ? " shown" : " hidden"));
-    foreach (var component in gameObject.components) {
+    foreach (var component in gameObject.GetComponents<Component>()) {
       Console.WriteLine("  " + component.GetType().Name);
       for (var type = component.GetType(); type != typeof(Component); type = type.BaseType) {
         foreach (var member in type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {

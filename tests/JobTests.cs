@@ -108,11 +108,15 @@ public class JobTests {
     Assert.False(ModeManager.instance.collisions);
     Assert.True(Get<Button>("Next").gameObject.activeInHierarchy);
     Assert.True(Get<Button>("Love").gameObject.activeInHierarchy);
+    Assert.False(Get<Button>("Love").interactable);
     Assert.Equal(0f, Get<Text>("OrbitCounter").shownAlpha);
     Assert.Equal(1, PlayerPrefs.GetInt("ScoreBestLevelLevel1", -1));
     Assert.Equal(1, PlayerPrefs.GetInt("Checkpoint", 0));
     Assert.StartsWith("<color=#0BA0FE>Well done!", Get<Text>("Notification").text);
     Assert.Contains("Analytics event: Level, Completed, Level1, 1", output);
+    Assert.True(ModeManager.instance.trajectory);
+    Play("set TrajectoriesAlwaysEnabled 0;click Select1;" + Orbit);
+    Assert.False(ModeManager.instance.trajectory);
   }
 
   [Fact]
@@ -235,9 +239,9 @@ public class JobTests {
 
   [Fact]
   public void MusicPlaysTheShuffledPlaylistRoundAndKeepsOnePlayer() {
-    var music = MusicManager.instance;
     var output = Play("click Select1;wait 12.5");
     var clips = output.Split('\n').Where(l => l.StartsWith("Music: ")).ToList();
+    Assert.NotEqual("Music: Orbit", clips[0]);
     Assert.Equal(3, clips.Distinct().Count());
     Assert.Equal(clips[0], clips[3]);
     Assert.Single(Engine.objects, g => g.GetComponent<MusicManager>() != null);
