@@ -65,7 +65,7 @@ public static class Player {
         Engine.Frame();
         return;
       case "set":
-        PlayerPrefs.SetString(words[1], words[2]);
+        PlayerPrefs.SetString(words[1], string.Join(" ", words.Skip(2)));
         return;
       case "look":
         if (words.Length > 1) {

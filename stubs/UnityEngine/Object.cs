@@ -51,11 +51,7 @@ namespace UnityEngine {
     }
 
     public static void Destroy(Object obj) {
-      var gameObject = (GameObject)obj;
-      Engine.Unload(Engine.Tree(gameObject).ToList());
-      if (gameObject.transform.parent != null) {
-        gameObject.transform.parent.children.Remove(gameObject.transform);
-      }
+      Engine.Unload(Engine.Tree((GameObject)obj).ToList());
     }
 
     public static void DontDestroyOnLoad(Object target) {
