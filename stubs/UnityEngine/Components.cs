@@ -42,8 +42,7 @@ namespace UnityEngine {
   public static class Physics2D {
     // The last added active collider that holds the point.
     public static Collider2D OverlapPoint(Vector2 point) {
-      return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>()
-        .LastOrDefault(c => c.enabled && c.Holds(point));
+      return Engine.Live<Collider2D>().LastOrDefault(c => c.enabled && c.Holds(point));
     }
   }
 

@@ -133,7 +133,8 @@ namespace UnityEngine {
       Call(behaviour, "OnEnable");
     }
 
-    static IEnumerable<T> Live<T>() where T : Component {
+    // The components of type T on active objects of the loaded scene, each checked as it is reached.
+    internal static IEnumerable<T> Live<T>() where T : Component {
       return objects.ToList().SelectMany(g => g.components.OfType<T>()).ToList()
         .Where(c => !c.destroyed && c.gameObject.activeInHierarchy);
     }

@@ -58,8 +58,8 @@ namespace UnityEngine {
       (target as GameObject ?? ((Component)target).gameObject).kept = true;
     }
 
-    public static T FindObjectOfType<T>() where T : Object {
-      return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+    public static T FindObjectOfType<T>() where T : Component {
+      return Engine.Live<T>().FirstOrDefault();
     }
   }
 
