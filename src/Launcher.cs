@@ -315,6 +315,10 @@ public class Launcher : MonoBehaviour {
 		VectorLine.SetCanvasCamera(Camera.main);
 	}
 	
+	private void OnDestroy() {
+		ScreenshotManager.ScreenshotFinishedSaving -= ScreenshotSaved;
+	}
+	
 	private void Update() {
 		if (this.isEnabled) {
 			HandlePlanetCreation();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Vectrosity;
@@ -170,6 +171,8 @@ public class JobTests {
     Assert.Equal(1, Application.loadedLevel);
     Assert.Empty(PlanetManager.instance.planets);
     Assert.Equal(0, Get<Launcher>("Launcher").numLaunched);
+    var handlers = (Delegate)typeof(ScreenshotManager).GetField("ScreenshotFinishedSaving", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+    Assert.Single(handlers.GetInvocationList());
   }
 
   [Fact]
@@ -241,7 +244,8 @@ public class JobTests {
   public void MusicPlaysTheShuffledPlaylistRoundAndKeepsOnePlayer() {
     var output = Play("click Select1;wait 12.5");
     var clips = output.Split('\n').Where(l => l.StartsWith("Music: ")).ToList();
-    Assert.NotEqual("Music: Orbit", clips[0]);
+    var orders = Enumerable.Range(0, 60).Select(_ => { var a = new[] { 0, 1, 2 }; MusicManager.ShuffleArray(a); return string.Concat(a); });
+    Assert.Equal(6, orders.Distinct().Count());
     Assert.Equal(3, clips.Distinct().Count());
     Assert.Equal(clips[0], clips[3]);
     Assert.Single(Engine.objects, g => g.GetComponent<MusicManager>() != null);
