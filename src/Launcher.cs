@@ -147,7 +147,7 @@ public class Launcher : MonoBehaviour {
 			var totalForce = Vector3.zero;
 			
 			foreach (var blackHole in affectingBlackHoles) {
-				var difference = (Vector2) (blackHole.rigidbodyComponent.position - (Vector2) position);
+				var difference = blackHole.rigidbodyComponent.position - (Vector2) position;
 				
 				// Within 0.2 units the path stops even when collisions are off.
 				if (difference.magnitude < minDistance) {
@@ -166,8 +166,7 @@ public class Launcher : MonoBehaviour {
 					hitCollider = true;
 				}
 				
-				var force = (Vector3) blackHole.addGravity.gravity.ForceOnPlanet(position, this.planet.rigidbodyComponent.mass);
-				totalForce += force;
+				totalForce += (Vector3) blackHole.addGravity.gravity.ForceOnPlanet(position, this.planet.rigidbodyComponent.mass);
 			}
 			
 			// Velocity is updated before position, so each step moves with the new velocity.
@@ -179,12 +178,12 @@ public class Launcher : MonoBehaviour {
 			if (i % stepSize == 0 && !hitCollider) {
 				this.trajectoryLine.points2.Add(Camera.main.WorldToScreenPoint(position));
 				
-				var deltaColor = this.planet.spriteRenderer.color;
+				var pointColor = this.planet.spriteRenderer.color;
 				
 				// Alpha fades linearly along the path, for example 0.5 at step 500.
-				deltaColor.a = 1f - (float) i / iterations;
+				pointColor.a = 1f - (float) i / iterations;
 				
-				lineColors.Add(deltaColor);
+				lineColors.Add(pointColor);
 			}
 		}
 		
@@ -195,8 +194,8 @@ public class Launcher : MonoBehaviour {
 		
 		
 		// Triangle wave with a 0.5 s period: 1 at each half second, 0 a quarter second later.
-		var orbScale = Mathf.Abs(Time.time % 0.5f - 0.25f) * 4f;
-		var orbAlpha = Mathf.Lerp(0.5f, 1f, orbScale);
+		var ratio = Mathf.Abs(Time.time % 0.5f - 0.25f) * 4f;
+		var orbAlpha = Mathf.Lerp(0.5f, 1f, ratio);
 		this.planet.SetOrbAlpha(orbAlpha);
 		
 		this.trajectoryLine.SetColors(lineColors);
@@ -246,23 +245,23 @@ public class Launcher : MonoBehaviour {
 		
 		// While locked, aim uses the held position, so drift below the unlock distance as the
 		// finger lifts leaves the shot unchanged.
-		var delta = this.locked ? this.lockedPosition : inputPosition;
-		var global = delta - this.startPosition;
+		var aimPosition = this.locked ? this.lockedPosition : inputPosition;
+		var drag = aimPosition - this.startPosition;
 		float elapsed = Time.time - this.startTime;
 		
 		// The planet stays pinned to the press point while dragging.
 		this.planetObject.transform.position = this.startPosition;
-		UpdateSlingshotLine(delta, this.planetObject.transform.position);
-		var unimpeded = UpdateTrajectoryLine(delta, this.planetObject.transform.position);
+		UpdateSlingshotLine(aimPosition, this.planetObject.transform.position);
+		var unimpeded = UpdateTrajectoryLine(aimPosition, this.planetObject.transform.position);
 		
 		// Growth eases toward the maximum without reaching it: factor is about 0.63 after 2 s and
 		// 0.86 after 4 s.
 		var factor = 1f - Mathf.Exp(-elapsed * 0.5f);
-		var delta2 = Mathf.Lerp(this.planetModel.transform.localScale.x, this.maxPlanetScale, factor);
-		this.planetObject.transform.localScale = new Vector3(delta2, delta2, delta2);
+		var scale = Mathf.Lerp(this.planetModel.transform.localScale.x, this.maxPlanetScale, factor);
+		this.planetObject.transform.localScale = new Vector3(scale, scale, scale);
 		
-		var delta3 = Mathf.Lerp(this.planetModel.rigidbodyComponent.mass, this.maxPlanetMass, factor);
-		this.planet.rigidbodyComponent.mass = delta3;
+		var mass = Mathf.Lerp(this.planetModel.rigidbodyComponent.mass, this.maxPlanetMass, factor);
+		this.planet.rigidbodyComponent.mass = mass;
 		
 		// Handle release.
 		if (Input.GetMouseButtonUp(0)) {
@@ -270,8 +269,7 @@ public class Launcher : MonoBehaviour {
 			
 			PlanetManager.instance.planets.Add(this.planet);
 			
-			var forceDirection = -global;
-			this.planet.Throw(forceDirection);
+			this.planet.Throw(-drag);
 			this.planetObject.layer = 0; // Default
 			this.planet.SetOrbAlpha(1f);
 			
