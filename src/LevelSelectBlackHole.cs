@@ -19,7 +19,7 @@ public class LevelSelectBlackHole : MonoBehaviour {
   void LateUpdate() {
     levelText.text = level.ToString();
 
-    float alpha = 1.0f;
+    float gravitationalConstant = 1.0f;
     float textAlpha = 1.0f;
     bool interactable = true;
     int checkpoint = PlayerPrefs.GetInt("Checkpoint", 0);
@@ -30,13 +30,13 @@ public class LevelSelectBlackHole : MonoBehaviour {
     }
     // Levels above the checkpoint exert no gravity, including the next playable one.
     if (checkpoint < level) {
-      alpha = 0.0f;
+      gravitationalConstant = 0.0f;
     }
     Color color = spriteRenderer.color;
     color.a = textAlpha;
     spriteRenderer.color = color;
     button.interactable = interactable;
-    addGravity.gravity.gravitationalConstant = alpha;
+    addGravity.gravity.gravitationalConstant = gravitationalConstant;
   }
 
   public void OnClick() {
