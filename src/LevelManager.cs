@@ -76,8 +76,7 @@ public class LevelManager : MonoBehaviour {
   }
 
   public void OnRestartButtonClick() {
-    int currentLevel = AssetManager.instance.loadedLevel;
-    AssetManager.instance.LoadLevel(currentLevel);
+    AssetManager.instance.LoadLevel(AssetManager.instance.loadedLevel);
   }
 
   public void OnSkipButtonClick() {
@@ -129,19 +128,19 @@ public class LevelManager : MonoBehaviour {
 
         if (ConvertUserManager.instance.Donated()) {
           Debug.Log("Skipping ad (donated). Level: " + AssetManager.instance.loadedLevel);
-          GoogleAnalyticsV4.instance.LogEvent("Ads", "Skip_Donated", AssetManager.instance.loadedLevel.ToString(), (long)1);
+          GoogleAnalyticsV4.instance.LogEvent("Ads", "Skip_Donated", AssetManager.instance.loadedLevel.ToString(), 1);
         } else {
           Debug.Log("Showing ad. Level: " + AssetManager.instance.loadedLevel);
-          GoogleAnalyticsV4.instance.LogEvent("Ads", "Show", AssetManager.instance.loadedLevel.ToString(), (long)1);
+          GoogleAnalyticsV4.instance.LogEvent("Ads", "Show", AssetManager.instance.loadedLevel.ToString(), 1);
           Chartboost.showInterstitial(CBLocation.LevelComplete);
         }
       } else {
         Debug.Log("Skipping ad (random). Level: " + AssetManager.instance.loadedLevel);
-        GoogleAnalyticsV4.instance.LogEvent("Ads", "Skip_Random", probability.ToString(), (long)1);
+        GoogleAnalyticsV4.instance.LogEvent("Ads", "Skip_Random", probability.ToString(), 1);
       }
     } else {
       Debug.Log("Skipping ad (min checkpoint). Level: " + AssetManager.instance.loadedLevel);
-      GoogleAnalyticsV4.instance.LogEvent("Ads", "Skip_MinCheckpoint", minCheckpoint.ToString(), (long)1);
+      GoogleAnalyticsV4.instance.LogEvent("Ads", "Skip_MinCheckpoint", minCheckpoint.ToString(), 1);
     }
   }
 
@@ -179,8 +178,7 @@ public class LevelManager : MonoBehaviour {
     List<Planet> planets = new List<Planet>();
 
     foreach (BlackHole blackHole in BlackHoleManager.instance.blackHoles) {
-      int blackHoleOrbits = blackHole.OrbitingPlanets().Count;
-      blackHole.SetCounter(blackHoleOrbits);
+      blackHole.SetCounter(blackHole.OrbitingPlanets().Count);
 
       planets.AddRange(blackHole.OrbitingPlanets());
     }
@@ -216,7 +214,7 @@ public class LevelManager : MonoBehaviour {
       int checkpoint = PlayerPrefs.GetInt("Checkpoint", 0);
       // The checkpoint only ever grows, so replaying an earlier level does not lower it.
       PlayerPrefs.SetInt("Checkpoint", Mathf.Max(checkpoint, AssetManager.instance.loadedLevel));
-      GoogleAnalyticsV4.instance.LogEvent("Level", "Completed", AssetManager.instance.loadedLevelName, (long)1);
+      GoogleAnalyticsV4.instance.LogEvent("Level", "Completed", AssetManager.instance.loadedLevelName, 1);
       GoogleAnalyticsV4.instance.LogEvent("Level", "NumLaunched_Completed", AssetManager.instance.loadedLevelName, launcher.numLaunched);
     }
 
